@@ -164,7 +164,7 @@ public class GameController : MonoBehaviour
         //  Displays current round number
         messageText.text = "Round " + roundNumber;
         //  Sets up the bomb on a random player
-        int ind = Random.Range(0, 2);
+        int ind = Random.Range(0, players.Length);
         players[ind].SetUpBomb();
         StartCoroutine(VibrateAtStart(players[ind].playerIndex, ind));
         yield return startWait;
@@ -210,10 +210,11 @@ public class GameController : MonoBehaviour
         string message = EndMessage();
         messageText.text = message;
 
-        // Clears the flag on every player so no one keeps the bomb into the next round.
+        // Clears both bomb flags on every player so no one keeps the bomb into the next round.
         foreach(PlayerManager ply in players)
         {
             ply.hasBomb = false;
+            ply.userControl.hasBomb = false;
         }
 
         yield return endWait;

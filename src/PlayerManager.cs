@@ -78,6 +78,7 @@ public class PlayerManager
     {
         // Clears the last holder so the new bomb carrier can pass the bomb to anyone.
         userControl.lastController = null;
+        playerController.lastOne = null;
         userControl.hasBomb = true;
         hasBomb = true;
     }

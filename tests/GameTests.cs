@@ -241,4 +241,32 @@ public class GameTests
         Assert.True(flips.Count >= 2);
         Assert.InRange(flips[1] - flips[0], 5f, 5.2f);
     }
+
+    [Fact]
+    public void EachRoundStartsOneFreshBombOnAnyOfTheThree()
+    {
+        var holders = new HashSet<int>();
+        int exploded = -1;
+        StartGame();
+        for(int round = 0; round < 40; round++)
+        {
+            if(Until("MessageText: Round|scene 0 loaded").Contains("scene 0 loaded"))
+            {
+                StartGame();
+                exploded = -1;
+                continue;
+            }
+            int holder = Holder();
+            holders.Add(holder);
+            Play("wait 150");
+            // Whoever exploded last round holds nothing to pass
+            if(exploded >= 0 && exploded != holder)
+                Assert.DoesNotContain("ChangeBomb", Play(pads[exploded] + " A"));
+            // It goes to the first player in reach, even one who passed to this carrier last round
+            exploded = holder == 0 ? 1 : 0;
+            Play(pads[holder] + " A");
+            Assert.Equal(exploded, Holder());
+        }
+        Assert.Equal(3, holders.Count);
+    }
 }
