@@ -3,7 +3,6 @@
 // heard: what would be is written out by the engine stand-in.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -14,7 +13,7 @@ namespace UnityEngine
 
         public static Camera main
         {
-            get { return Engine.ActiveObjects().Select(o => o.GetComponent<Camera>()).FirstOrDefault(c => c != null); }
+            get { return FindObjectOfType<Camera>(); }
         }
     }
 
