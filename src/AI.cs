@@ -61,9 +61,9 @@ public class AI : MonoBehaviour
             Vector3 pos = Random.insideUnitSphere * radius + transform.position;
             pos.y = transform.position.y;
 
-            // Rerolls until the point is at least 2 units away; with a radius below 2 this loop
-            // never ends.
-            while(Vector3.Distance(transform.position, pos) < 2)
+            // Rerolls until the point is at least 2 units away, when the radius leaves room for
+            // one; a smaller radius keeps the first point.
+            while(radius > 2 && Vector3.Distance(transform.position, pos) < 2)
             {
                 pos = Random.insideUnitSphere * radius + transform.position;
                 pos.y = transform.position.y;

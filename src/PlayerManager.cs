@@ -44,9 +44,6 @@ public class PlayerManager
             }
         }
 
-        prevState = state;
-        state = GamePad.GetState(playerIndex);
-
         // Player numbers 1 to 3 are then fixed to controllers Two to Four, which replaces whatever
         // was picked above; the value returned is the fixed one.
         switch(playerNumber)
@@ -61,6 +58,9 @@ public class PlayerManager
                 playerIndex =  PlayerIndex.Four;
                 break;
         }
+
+        prevState = state;
+        state = GamePad.GetState(playerIndex);
 
         userControl.playerNumber = playerNumber;
         playerController.playerNumber = playerNumber;

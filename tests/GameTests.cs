@@ -240,6 +240,12 @@ public class GameTests
         }
         Assert.True(flips.Count >= 2);
         Assert.InRange(flips[1] - flips[0], 5f, 5.2f);
+
+        // A radius with no room for a point 2 units away still gives one within it
+        ai.radius = 1.5f;
+        ai.positionToWander = Vector3.zero;
+        Assert.True(System.Threading.Tasks.Task.Run(() => ai.GenerateNewPosition()).Wait(5000));
+        Assert.InRange(Vector3.Distance(ai.transform.position, ai.positionToWander), 0f, 1.5f);
     }
 
     [Fact]
