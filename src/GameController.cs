@@ -178,7 +178,7 @@ public class GameController : MonoBehaviour
 
         // The loop ends when the timer is clamped to exactly zero, which is why it is clamped and
         // not just allowed to go negative.
-        while(!TimeLeft())
+        while(!TimeIsUp())
         {
             timer -= Time.deltaTime;
 
@@ -201,7 +201,7 @@ public class GameController : MonoBehaviour
         bomber = null;
 
         //  Find who had bomb and play effect
-        bomber = GetBomb();
+        bomber = GetBomber();
         //  Add points to everyone but the bomber
         AddPoints();
         // Runs after AddPoints so this round's point can be the one that reaches the target.
@@ -220,10 +220,9 @@ public class GameController : MonoBehaviour
         yield return endWait;
     }
 
-    //  Checks time left
-    private bool TimeLeft()
+    //  Checks if the time has run out
+    private bool TimeIsUp()
     {
-        // Returns true when the time has run out, not when time is left.
         return (timer == 0);
     }
 
@@ -239,8 +238,8 @@ public class GameController : MonoBehaviour
         }
     }
 
-    //   Gets bomb and explodes, deactivates after 
-    private PlayerManager GetBomb()
+    //   Gets bomber and explodes, deactivates after 
+    private PlayerManager GetBomber()
     {
         for(int i = 0; i < players.Length; i++)
         {
