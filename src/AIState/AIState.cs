@@ -10,9 +10,9 @@ namespace AIState
     {
         public T Owner;
 
-        public StateMachine(T _o)
+        public StateMachine(T _owner)
         {
-            Owner = _o;
+            Owner = _owner;
 
             currentState = null;
         }
