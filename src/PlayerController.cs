@@ -52,7 +52,7 @@ public class PlayerController : MonoBehaviour
         Vector2 direction = new Vector2(xAxis, yAxis);
 
         // Any input that is not zero counts as movement and drives the animation blend.
-        bool isMoving = direction.magnitude > 0 ? true : false;
+        bool isMoving = direction.magnitude > 0;
 
         Vector3 rightMovement = right * xAxis;
         Vector3 upMovement = forward * yAxis;
@@ -147,7 +147,7 @@ public class PlayerController : MonoBehaviour
         // coroutine cannot start on an inactive object.
         GameController.Instance.StartCoroutine(BombVibrate(playerIndex));
         //  Spawns explosion effect
-        GameObject explosion = Instantiate(explosionPrefab, transform.position, Quaternion.identity) as GameObject;
+        GameObject explosion = Instantiate(explosionPrefab, transform.position, Quaternion.identity);
         //  Deletes explosion after time
         Destroy(explosion, 1.5f); 
     }
