@@ -43,8 +43,7 @@ public class LevelInputController : MonoBehaviour
         //=========PLAYER 1 CONTROL=========
         if(!prevStateP1.IsConnected)
 		{
-            PlayerIndex testPlayerIndex = PlayerIndex.Two;
-            GamePadState testState = GamePad.GetState(testPlayerIndex);
+            GamePadState testState = GamePad.GetState(PlayerIndex.Two);
         }
 
         prevStateP1 = stateP1;
@@ -126,8 +125,7 @@ public class LevelInputController : MonoBehaviour
         //=========PLAYER 2 CONTROL=========
         if(!prevStateP2.IsConnected)
 		{
-            PlayerIndex testPlayerIndex = PlayerIndex.Three;
-            GamePadState testState = GamePad.GetState(testPlayerIndex);
+            GamePadState testState = GamePad.GetState(PlayerIndex.Three);
         }
 
         prevStateP2 = stateP2;
@@ -202,8 +200,7 @@ public class LevelInputController : MonoBehaviour
         //=========PLAYER 3 CONTROL=========
         if(!prevStateP3.IsConnected)
 		{
-            PlayerIndex testPlayerIndex = PlayerIndex.Four;
-            GamePadState testState = GamePad.GetState(testPlayerIndex);
+            GamePadState testState = GamePad.GetState(PlayerIndex.Four);
         }
 
         prevStateP3 = stateP3;

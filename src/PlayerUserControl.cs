@@ -30,8 +30,7 @@ public class PlayerUserControl : MonoBehaviour {
         // Check if the controller is connected
         if (!prevState.IsConnected)
         {
-            PlayerIndex playerIndexTemp = playerIndex;
-            GamePadState testState = GamePad.GetState(playerIndexTemp);
+            GamePadState testState = GamePad.GetState(playerIndex);
         }
         // Constantly getting controller feedback from the controllers, this will be the only script that loads buttons and axis from
         // the controller and only allows things to happen if a certain button is pressed, also allows for vibration to exist within the
