@@ -4,12 +4,12 @@ using XInputDotNetPure;
 
 // PLAYER PANEL SCRIPT
 
+/// <summary>
+/// Order must match the sprite order LockChoice maps from, and the int value is saved to
+/// PlayerPrefs, so reordering changes stored choices.
+/// </summary>
 public enum PlayerChar
 {
-    /// <summary>
-    /// Order must match the sprite order LockChoice maps from, and the int value is saved to
-    /// PlayerPrefs, so reordering changes stored choices.
-    /// </summary>
     Brainiac,
     B0b,
     Boris
