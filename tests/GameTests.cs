@@ -182,7 +182,7 @@ public class GameTests
         Assert.Contains("pad " + pads[receiver] + " vibrates 0.50 0.50", passed);
         Assert.Contains("pad " + pads[holder] + " vibrates 0.50 0.50", passed);
 
-        // On round the three, never straight back to the one it came from
+        // On round the three players, never straight back to the one it came from
         for(int pass = 0; pass < 2; pass++)
         {
             int from = holder;
